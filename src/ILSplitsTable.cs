@@ -111,7 +111,7 @@ class ILSplitsTable
 
     public bool GetVisibility()
     {
-        return tableObj.activeSelf;
+        return tableObj != null && tableObj.activeSelf;
     }
 
     public void SetVisibility(bool visibility)

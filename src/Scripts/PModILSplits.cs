@@ -144,6 +144,7 @@ class ILSplitsManager : SingletonMonoBehaviour<ILSplitsManager>
 
         running = true;
         done = false;
+        ILSplitsTimer.InitTextTimeDelta();
         timer.Init(conditions, times);
     }
 
@@ -167,7 +168,7 @@ class ILSplitsManager : SingletonMonoBehaviour<ILSplitsManager>
         RunState state = gameplay.CurrentRunState();
 
         ILSplitTimes saved = savedSplits.GetSavedSplitTimes(id);
-        ILSplitTimes current = timer.CurrentSplitTimes();
+        ILSplitTimes current = running ? timer.CurrentSplitTimes() : null;
 
         if (current != null) {
             // save time for this run

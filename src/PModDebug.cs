@@ -1,0 +1,9 @@
+using UnityEngine;
+
+static class PModDebug
+{
+    public static void DebugLog(string message)
+    {
+        Debug.Log(message);
+    }
+}
