@@ -88,6 +88,7 @@ public class SplitsTests : GameTest
     [Fact]
     public void CategoryButtonCyclesCategoriesAndReloadsTheShownTable()
     {
+        Assert.False(new ILSplitsTable().GetVisibility()); // no table built yet
         PlayStar1(300, 450);
         game.Hover(STAR_1);
         List<CATEGORY_TAG> order = new List<CATEGORY_TAG>();
