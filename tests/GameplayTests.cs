@@ -2,8 +2,6 @@ using Xunit;
 
 public class GameplayTests : GameTest
 {
-    GlobalWork gWork = SingletonMonoBehaviour<GlobalWork>.Instance;
-
     [Fact]
     public void LevelTimeCountsIgtStallsAndControlUntilClear()
     {
