@@ -44,7 +44,7 @@ class PBHistoryManager : SingletonMonoBehaviour<PBHistoryManager>, PModSave.Save
             {
                 string[] fields = str.Split('\t');
                 IL_ID id = IL_ID.FromStrings(fields[4], fields[5]);
-                return new PBHistoryEntry(id, ILScore.Parse(id.GetScoreTag(), fields[6]), DateTimeOffset.Parse(fields[0]));
+                return new PBHistoryEntry(id, ILScore.Parse(id.GetScoreTag(), fields[6]) ?? throw new FormatException("unreadable score"), DateTimeOffset.Parse(fields[0]));
             }
             catch (Exception e)
             {

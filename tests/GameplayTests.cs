@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 public class GameplayTests : GameTest
@@ -78,12 +79,14 @@ public class GameplayTests : GameTest
     [InlineData(SCORE_TAG.MIN_COUNT, "2,100", "3,50")]
     public void ScoresCompareAndReadBackTheirSaveForm(SCORE_TAG tag, string better, string worse)
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         ILScore betterScore = ILScore.Parse(tag, better);
         ILScore worseScore = ILScore.Parse(tag, worse);
 
         Assert.True(betterScore.Compare(worseScore) > 0);
         Assert.True(worseScore.Compare(betterScore) < 0);
         Assert.Equal(0, ILScore.Parse(tag, betterScore.Serialize()).Compare(betterScore));
+        Assert.Equal(better, betterScore.Serialize());
     }
 
     [Fact]

@@ -67,7 +67,8 @@ public class SaveTests : GameTest
         Assert.Contains("[IL_SPLITS]", written);
         Assert.Contains("300,0,300\t750,0,750", written);
 
-        ReadSaveFile("[PB_HISTORY]", written[Array.IndexOf(written, "[PB_HISTORY]") + 1], "not a PB line");
+        string pbLine = written[Array.IndexOf(written, "[PB_HISTORY]") + 1];
+        ReadSaveFile("[PB_HISTORY]", pbLine, "not a PB line", pbLine + "x");
         Assert.Single(PBHistoryLines());
         Assert.Null(savedSplits.GetSavedSplitTimes(new IL_ID(STAR_1, CATEGORY_TAG.ANY)));
         Assert.Equal(ILStat.HeaderRowString(), statsManager.ToSectionBody());

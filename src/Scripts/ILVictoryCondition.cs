@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 abstract class ILCategory
 {
@@ -377,13 +378,13 @@ public class SizeScore : ILScore
     }
 
     public override string Serialize() {
-        return string.Format("{0},{1},{2}", cm, frames, lastMmFrames);
+        return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", cm, frames, lastMmFrames);
     }
 
     public static SizeScore Parse(string str) {
         string[] toks = str.Split(',');
         return new SizeScore(
-            float.Parse(toks[0]),
+            float.Parse(toks[0], CultureInfo.InvariantCulture),
             int.Parse(toks[1]),
             int.Parse(toks[2])
         );
