@@ -158,7 +158,7 @@ class ILStat
             {
                 int timeFrames = StringHelper.ConvertStringToFrames(fields[4]);
                 TimeScore timeScore = new TimeScore(timeFrames);
-                if (timeScore.Compare(stat.pbScore) != 0) // if stats disagree, use score string not score data
+                if (stat.pbScore == null || timeScore.Compare(stat.pbScore) != 0) // if stats disagree, use score string not score data
                     stat.pbScore = timeScore;
             }
             catch
@@ -187,7 +187,7 @@ class ILStat
         {
             int timeFrames = StringHelper.ConvertStringToFrames(fields[2]);
             TimeScore timeScore = new TimeScore(timeFrames);
-            if (timeScore.Compare(stat.pbScore) != 0) // if stats disagree, use score string not score data
+            if (stat.pbScore == null || timeScore.Compare(stat.pbScore) != 0) // if stats disagree, use score string not score data
                 stat.pbScore = timeScore;
         }
 
@@ -212,7 +212,7 @@ class ILStat
         {
             int timeFrames = StringHelper.ConvertStringToFrames(fields[2]);
             TimeScore timeScore = new TimeScore(timeFrames);
-            if (timeScore.Compare(stat.pbScore) != 0) // if stats disagree, use score string not score data
+            if (stat.pbScore == null || timeScore.Compare(stat.pbScore) != 0) // if stats disagree, use score string not score data
                 stat.pbScore = timeScore;
         }
 

@@ -45,6 +45,8 @@ public class SaveTests : GameTest
     [InlineData("Stage_ID\tStage_Name\tPB_Score\tPB_ScoreData\tx\ty", "GAMEINFO_MIS_01\tMake a Star 1\t0:25.00\t750", "0:25.00", 0)]
     [InlineData("Stage_ID\tStage_Name\tPB_Score\tPB_ScoreData\tAttempts\tCompletions\tPlaytime", "GAMEINFO_MIS_01\tMake a Star 1\t0:24.00\t750\t5\t3\t900", "0:24.00", 5)]
     [InlineData(null, "GAMEINFO_MIS_01\tANY\tMake a Star 1\tAny%\t0:25.00\t750\t4\t2\t900", "0:25.00", 4)]
+    [InlineData("Stage_ID\tStage_Name\tPB_Score\tPB_ScoreData\tAttempts\tCompletions\tPlaytime", "GAMEINFO_MIS_01\tMake a Star 1\t0:24.00\t75x\t5\t3\t900", "0:24.00", 5)]
+    [InlineData(null, "GAMEINFO_MIS_01\tANY\tMake a Star 1\tAny%\t0:25.00\t75x\t4\t2\t900", "0:25.00", 4)]
     public void StatsRowsOfEachVersionAreRead(string header, string row, string pb, int attempts)
     {
         ReadSaveFile("[IL_STATS]", header ?? ILStat.HeaderRowString(), row, "GAMEINFO_MIS_99\tnot a row");
