@@ -140,21 +140,21 @@ class ILSplitsTable
 
         Vector3 rightEdge = startsScreenTransform.Find("go_earchUI/GO_moonMode/Text_sentaku").transform.position;
 
-        float yDiff = TITLE_POS.y;
+        float topY = TITLE_POS.y;
         float leftX = TITLE_POS.x;
-        float rightXDiff = rightEdge.x;
-        float yDiffBottom = rightEdge.y;
-        rightXDiff = leftX + (rightXDiff - leftX) * 0.88f;
+        float rightX = rightEdge.x;
+        float bottomY = rightEdge.y;
+        rightX = leftX + (rightX - leftX) * 0.88f;
 
-        ROW_HEIGHT = (yDiff - yDiffBottom) / 30; // split into 30 rows
+        ROW_HEIGHT = (topY - bottomY) / 30; // split into 30 rows
         TABLE_START_POS = new Vector3(TITLE_POS.x, TITLE_POS.y - ROW_HEIGHT, TITLE_POS.z);
 
         COL_XPOS =
             new Dictionary<TABLE_COLUMN, float>()
             {
                 {TABLE_COLUMN.SPLIT_ID, leftX},
-                {TABLE_COLUMN.DELTA, leftX + (rightXDiff * 1f/3f)},
-                {TABLE_COLUMN.TIME, leftX + (rightXDiff * 2f/3f)}
+                {TABLE_COLUMN.DELTA, leftX + (rightX * 1f/3f)},
+                {TABLE_COLUMN.TIME, leftX + (rightX * 2f/3f)}
             };
 
         titleText.text = "";
